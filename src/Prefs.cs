@@ -44,7 +44,7 @@ namespace ChordGuru
 		{
 			try 
 			{
-				string path = System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase;
+				string path = new Uri(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath;
 				APP_PATH = Path.GetDirectoryName(path);
 			}
 			catch (Exception) {}
@@ -441,6 +441,10 @@ namespace ChordGuru
 				XmlNode fretCtNode = (XmlNode)xmlDoc.CreateNode(XmlNodeType.Element, "frets", "");
 				fretCtNode.InnerText = inst.FretCount.ToString();
 				instNode.AppendChild(fretCtNode);
+
+				XmlNode spreadNode = (XmlNode)xmlDoc.CreateNode(XmlNodeType.Element, "maxSpread", "");
+				spreadNode.InnerText = inst.MaxSpread.ToString();
+				instNode.AppendChild(spreadNode);
 
 				XmlNode tuningNode = (XmlNode)xmlDoc.CreateNode(XmlNodeType.Element, "tuning", "");
 				

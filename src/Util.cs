@@ -115,6 +115,7 @@ namespace ChordGuru {
 	/// Field order and sizes match the native PROCESS_INFORMATION layout that CreateProcess fills
 	/// in.
 	/// </summary>
+	[StructLayout(LayoutKind.Sequential)]
 	public class ProcessInfo {
 		public int Process;
 		public int Thread;
