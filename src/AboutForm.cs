@@ -106,6 +106,7 @@ namespace ChordGuru
 			Util.DrawLeftLabel(gfx, Prefs.CurrentTheme.SmallFont, Prefs.CurrentTheme.ShadowBrush, Prefs.CurrentTheme.ForeBrush, 
 				"http://www.chordfinder.example/ChordGuru", 8, 232, 224, 20);
 
+			gfx.Dispose();
 			backGround.Image = buffer;
 			backGround.Refresh();
 		}

@@ -108,6 +108,7 @@ namespace ChordGuru
 			Util.DrawRightLabel(gfx, Prefs.CurrentTheme.SmallFont, Prefs.CurrentTheme.ShadowBrush, Prefs.CurrentTheme.ForeBrush,
 				"Intervals:", 8, 115, 68, 20);
 
+			gfx.Dispose();
 			backGround.Image = buffer;
 			backGround.Refresh();
 
@@ -289,6 +290,7 @@ namespace ChordGuru
 
 		private void cmdNew_Click(object sender, System.EventArgs e)
 		{
+			UpdateSelected();
 			ChordType newType = new ChordType();
 			newType.Name = "(New Chord Type)";
 			// A new type starts as intervals 0, 4 and 7, all required, so it passes parsing and

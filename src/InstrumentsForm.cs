@@ -193,12 +193,11 @@ namespace ChordGuru {
 			}
 			// Edits to the previously selected instrument are stored before the selection moves.
 			UpdateSelected();
-			String instName = (String)lstInstruments.SelectedItem;
 			Instrument[] instruments = Prefs.Instruments;
 			foreach(Instrument i in instruments) {
-				// Instruments are matched by name, so with duplicate names the first match always
-				// wins.
-				if (i.Name == instName) {
+				// The list holds the instruments in Prefs order, so they are matched by place and
+				// duplicate names are told apart.
+				if (Array.IndexOf(instruments, i) == lstInstruments.SelectedIndex) {
 					_Selected = i;
 					DrawForm();
 					break;
@@ -211,9 +210,9 @@ namespace ChordGuru {
 		}
 
 		private void txtName_LostFocus(object sender, System.EventArgs e) {
-			// The list shows names, so the name is saved and the form redrawn as soon as the box
-			// loses focus.
-			_Selected.Name = txtName.Text;
+			// The list shows names, so the fields are saved and the form redrawn as soon as the
+			// box loses focus.
+			UpdateSelected();
 			DrawForm();
 		}
 
@@ -222,6 +221,7 @@ namespace ChordGuru {
 		}
 
 		private void cmdNew_Click(object sender, System.EventArgs e) {
+			UpdateSelected();
 			Instrument newInstrument = new Instrument();
 			newInstrument.FretCount = 20;
 			newInstrument.MaxSpread = 4;
@@ -318,6 +318,7 @@ namespace ChordGuru {
 				140, 163, 56, 20
 				);
 
+			g.Dispose();
 			backGround.Image = bmp;
 			backGround.Refresh();
 

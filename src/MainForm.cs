@@ -46,11 +46,12 @@ namespace ChordGuru {
 				chordTypesList.Items.Add(Prefs.ChordTypes[i].Name);
 			}
 			// The property setter is used here, so the chords are cleared and the form is drawn
-			// once the lists are filled.
-			CurrentInstrument = Prefs.LastCurrentInstrument;
-			if (CurrentInstrument == null) {
-				CurrentInstrument = Prefs.Instruments[0];
+			// once the lists are filled and the fallback instrument is chosen.
+			_CurrentInstrument = Prefs.LastCurrentInstrument;
+			if (_CurrentInstrument == null) {
+				_CurrentInstrument = Prefs.Instruments[0];
 			}
+			CurrentInstrument = _CurrentInstrument;
 			_Ready = true;
 		}
 
@@ -324,6 +325,7 @@ namespace ChordGuru {
 					8, 148, 64, 20);
 			}
 			DrawChord(g,chord,waiting);
+			g.Dispose();
 
 			backGround.Image = b;
 
@@ -544,6 +546,9 @@ namespace ChordGuru {
 						}
 					}
 				}
+				if (attr != null) {
+					attr.Dispose();
+				}
 			}
 
 			if (waiting) {
@@ -666,10 +671,13 @@ namespace ChordGuru {
 
 		/// <summary>
 		/// This relies on the list order matching Prefs.ChordTypes, which the code rebuilds after
-		/// the chord types dialog.
+		/// the chord types dialog. Clearing the list leaves no selection, and the current chord
+		/// type is kept then.
 		/// </summary>
 		private void chordTypesList_SelectedIndexChanged(object sender, System.EventArgs e) {
-			_CurrentChordType = Prefs.ChordTypes[chordTypesList.SelectedIndex];
+			if (chordTypesList.SelectedIndex >= 0) {
+				_CurrentChordType = Prefs.ChordTypes[chordTypesList.SelectedIndex];
+			}
 		}
 
 		private void indexScroll_ValueChanged(object sender, System.EventArgs e) {

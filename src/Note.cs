@@ -42,13 +42,16 @@ namespace ChordGuru {
 		}
 
 		/// <summary>
-		/// Comparing with null throws, because Value is read on both operands.
+		/// A null note equals only null; otherwise Value is compared on both operands.
 		/// </summary>
 		public static bool operator ==(Note n1, Note n2) {
+			if (((object) n1 == null) || ((object) n2 == null)) {
+				return ((object) n1 == (object) n2);
+			}
 			return (n1.Value == n2.Value);
 		}
 		public static bool operator !=(Note n1, Note n2) {
-			return (n1.Value != n2.Value);
+			return !(n1 == n2);
 		}
 		public static bool operator ==(Note n,byte b) {
 			return n.Value == b;
@@ -69,8 +72,7 @@ namespace ChordGuru {
 			} else if (obj is Note) {
 				return (this == ((Note) obj));
 			} else {
-				// Comparing with any other type throws instead of returning false.
-				throw new ArgumentException();
+				return false;
 			}
 		}
 

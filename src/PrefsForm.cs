@@ -72,6 +72,7 @@ namespace ChordGuru
 				"Flip Vertical:",
 				8, 120, 92, 20);
 
+			gfx.Dispose();
 			backGround.Image = bmp;
 			backGround.Refresh();
 
@@ -179,8 +180,9 @@ namespace ChordGuru
 
 		private void lbThemes_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
-			// Depends on the list order matching Prefs.Themes. A SelectedIndex of -1 would throw
-			// here.
+			// Depends on the list order matching Prefs.Themes. DrawForm's rebuild raises this
+			// with a SelectedIndex of -1, so events during the rebuild are ignored.
+			if (_Updating) return;
 			Prefs.CurrentTheme = Prefs.Themes[lbThemes.SelectedIndex];
 			DrawForm();
 		}

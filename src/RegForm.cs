@@ -96,6 +96,7 @@ namespace ChordGuru
 				"Enter registration code:",
 				8, 20, 224, 20);
 			
+			gfx.Dispose();
 			backGround.Image = bmp;
 			backGround.Refresh();
 		}

@@ -65,6 +65,7 @@ namespace ChordGuru {
 			Util.DrawLeftLabel(g, Prefs.CurrentTheme.SmallFont, Prefs.CurrentTheme.ShadowBrush, Prefs.CurrentTheme.ForeBrush,
 				"*Required for finger assignment", 8, 250, 224, 20);
 
+			g.Dispose();
 			// The finished bitmap is assigned only after all drawing, and Refresh shows it
 			// straight away.
 			backGround.Image = background;

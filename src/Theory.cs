@@ -174,6 +174,10 @@ namespace ChordGuru {
                     numUnp++;
                 }
             }
+            // With no fretted note the lowest fret counts as 0, as for the diagram's nut.
+            if (minF == 255) {
+                minF = 0;
+            }
             byte fretSpread = (byte) (maxF - minF);
 
             c.Score = (fretSpread * 8) + (numMut * 5) + (numFrk * 6) + ((minF + 3) * 6);

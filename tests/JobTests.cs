@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Xunit;
@@ -60,6 +61,25 @@ namespace ChordGuru.Tests
 		}
 
 		[Fact]
+		public void StartWithNoSavedCurrentInstrumentShowsTheFirst()
+		{
+			string prefsFile = Path.Combine(Prefs.AppPath, "ChordGuru.prefs");
+			string shipped = File.ReadAllText(prefsFile);
+			try
+			{
+				File.WriteAllText(prefsFile, shipped.Replace(" current=\"true\"", ""));
+				typeof(Prefs).GetField("_LastCurrentInstrument", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+
+				MainForm main = new MainForm();
+				Assert.Same(Prefs.Instruments[0], main.CurrentInstrument);
+			}
+			finally
+			{
+				File.WriteAllText(prefsFile, shipped);
+			}
+		}
+
+		[Fact]
 		public void SearchFindsOpenCMajorAndSortsByScore()
 		{
 			Chord[] chords = Search(new MainForm(), 0, 0);
@@ -93,7 +113,9 @@ namespace ChordGuru.Tests
 			ListBox list = Reach.Field<ListBox>(form, "lstInstruments");
 			TextBox tuning = Reach.Field<TextBox>(form, "txtTuning");
 
+			tuning.Text = "D A D G B E";
 			Reach.Field<Button>(form, "cmdNew").PerformClick();
+			Assert.Equal("D A D G B E", Prefs.Instruments[0].Tuning.ToString());
 			Assert.Equal("(New Instrument)", Prefs.Instruments[3].Name);
 			Assert.Equal(3, list.SelectedIndex);
 
@@ -106,6 +128,7 @@ namespace ChordGuru.Tests
 			tuning.Text = "D G B E";
 			Reach.Field<NumericUpDown>(form, "nudFrets").Value = 18;
 			Reach.Field<NumericUpDown>(form, "nudSpread").Value = 5;
+			Reach.Handler(form, "txtName_LostFocus");
 			Reach.Handler(form, "InstrumentsForm_Deactivated");
 
 			Instrument edited = Prefs.Instruments[1];
@@ -126,7 +149,9 @@ namespace ChordGuru.Tests
 			TextBox intervals = Reach.Field<TextBox>(form, "txtIntervals");
 			int count = Prefs.ChordTypes.Length;
 
+			Reach.Field<TextBox>(form, "txtName").Text = "Major Triad";
 			Reach.Field<Button>(form, "cmdNew").PerformClick();
+			Assert.Equal("Major Triad", Prefs.ChordTypes[0].Name);
 			ChordType added = Prefs.ChordTypes[count];
 			Assert.Equal(count + 1, Prefs.ChordTypes.Length);
 			Assert.Equal(count, list.SelectedIndex);
@@ -141,6 +166,10 @@ namespace ChordGuru.Tests
 			Assert.Equal(new byte[] { 0, 4, 7 }, Prefs.ChordTypes[0].Intervals);
 			Assert.Equal(new[] { false, false, false }, Prefs.ChordTypes[0].OptFlags);
 			Assert.Same(Prefs.ChordTypes[0], main.CurrentChordType);
+
+			Reach.Field<ListBox>(main, "chordTypesList").SelectedIndex = 1;
+			main.CurrentChordType = null;
+			Assert.Null(main.CurrentChordType);
 		}
 
 		[Fact]
