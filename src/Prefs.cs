@@ -86,7 +86,7 @@ namespace ChordGuru
 					ChordType ct = new ChordType();
 					// A chordType element without a "name" attribute throws a null reference here
 					// and aborts the whole load.
-					ct.Name = ((XmlNode)node.Attributes["name"]).Value;
+					ct.Name = node.Attributes["name"].Value;
 					foreach (XmlNode child in node.ChildNodes)
 					{
 						switch (child.Name)
@@ -136,9 +136,9 @@ namespace ChordGuru
 				if (node.Name == "instrument")
 				{
 					Instrument i = new Instrument();
-					i.Name = ((System.Xml.XmlNode)node.Attributes["name"]).Value;
+					i.Name = node.Attributes["name"].Value;
 					
-					if(((System.Xml.XmlNode)node.Attributes["current"]) != null)
+					if(node.Attributes["current"] != null)
 						_LastCurrentInstrument = i;
 
 					foreach (System.Xml.XmlNode child in node.ChildNodes)
@@ -170,8 +170,7 @@ namespace ChordGuru
 							case "tuning":
 								try 
 								{
-									Tuning newTuning = new Tuning(child.InnerText);
-									i.Tuning = newTuning;
+									i.Tuning = new Tuning(child.InnerText);
 									
 									// A malformed tuning, or one with fewer notes than courses, is
 									// swallowed by the catch, leaving the remaining courses on C.
@@ -276,12 +275,12 @@ namespace ChordGuru
 			{
 				if (node.Name == "rule")
 				{
-					string ruleType = ((System.Xml.XmlNode)node.Attributes["name"]).Value;
+					string ruleType = node.Attributes["name"].Value;
 					foreach (IRule item in Theory.Rules)
 					{
 						if (item.GetType().Name == ruleType)
 						{
-							item.IsEnabled = Boolean.Parse(((System.Xml.XmlNode)node.Attributes["enabled"]).Value);
+							item.IsEnabled = Boolean.Parse(node.Attributes["enabled"].Value);
 							break;
 						}
 					}					
@@ -394,34 +393,34 @@ namespace ChordGuru
 
 			XmlDocument xmlDoc = new XmlDocument();
 
-			XmlNode root = (XmlNode)xmlDoc.CreateNode(XmlNodeType.Element, "prefs", "");
+			XmlNode root = xmlDoc.CreateNode(XmlNodeType.Element, "prefs", "");
 
-			XmlNode autoFindMajorMinor = (XmlNode)xmlDoc.CreateNode(XmlNodeType.Element, "assignFingers", "");
-			autoFindMajorMinor.InnerText = _AssignFingers.ToString();
-			root.AppendChild(autoFindMajorMinor);
+			XmlNode assignFingers = xmlDoc.CreateNode(XmlNodeType.Element, "assignFingers", "");
+			assignFingers.InnerText = _AssignFingers.ToString();
+			root.AppendChild(assignFingers);
 
-			XmlNode flipHor = (XmlNode)xmlDoc.CreateNode(XmlNodeType.Element, "flipHorizontal", "");
+			XmlNode flipHor = xmlDoc.CreateNode(XmlNodeType.Element, "flipHorizontal", "");
 			flipHor.InnerText = _FlipHorizontal.ToString();
 			root.AppendChild(flipHor);
 			
-			XmlNode flipVer = (XmlNode)xmlDoc.CreateNode(XmlNodeType.Element, "flipVertical", "");
+			XmlNode flipVer = xmlDoc.CreateNode(XmlNodeType.Element, "flipVertical", "");
 			flipVer.InnerText = _FlipVertical.ToString();
 			root.AppendChild(flipVer);
 
-			XmlNode curTheme = (XmlNode)xmlDoc.CreateNode(XmlNodeType.Element, "currentTheme", "");
+			XmlNode curTheme = xmlDoc.CreateNode(XmlNodeType.Element, "currentTheme", "");
 			curTheme.InnerText = _CurrentTheme.Name;
 			root.AppendChild(curTheme);
 
-			XmlNode regCode = (XmlNode)xmlDoc.CreateNode(XmlNodeType.Element, "registrationCode", "");
+			XmlNode regCode = xmlDoc.CreateNode(XmlNodeType.Element, "registrationCode", "");
 			regCode.InnerText = _RegCode;
 			root.AppendChild(regCode);
 
 			// instruments
-			XmlNode instsNode = (XmlNode)xmlDoc.CreateNode(XmlNodeType.Element, "instruments", "");
+			XmlNode instsNode = xmlDoc.CreateNode(XmlNodeType.Element, "instruments", "");
 
 			foreach (Instrument inst in _Instruments)
 			{
-				XmlNode instNode = (XmlNode)xmlDoc.CreateNode(XmlNodeType.Element, "instrument", "");
+				XmlNode instNode = xmlDoc.CreateNode(XmlNodeType.Element, "instrument", "");
 
 				XmlAttribute instNameAttr = xmlDoc.CreateAttribute("name");
 				instNameAttr.Value = inst.Name;
@@ -434,19 +433,19 @@ namespace ChordGuru
 					instNode.Attributes.Append(instCurAttr);
 				}
 
-				XmlNode courseCtNode = (XmlNode)xmlDoc.CreateNode(XmlNodeType.Element, "courses", "");
+				XmlNode courseCtNode = xmlDoc.CreateNode(XmlNodeType.Element, "courses", "");
 				courseCtNode.InnerText = inst.Courses.Length.ToString();
 				instNode.AppendChild(courseCtNode);
 
-				XmlNode fretCtNode = (XmlNode)xmlDoc.CreateNode(XmlNodeType.Element, "frets", "");
+				XmlNode fretCtNode = xmlDoc.CreateNode(XmlNodeType.Element, "frets", "");
 				fretCtNode.InnerText = inst.FretCount.ToString();
 				instNode.AppendChild(fretCtNode);
 
-				XmlNode spreadNode = (XmlNode)xmlDoc.CreateNode(XmlNodeType.Element, "maxSpread", "");
+				XmlNode spreadNode = xmlDoc.CreateNode(XmlNodeType.Element, "maxSpread", "");
 				spreadNode.InnerText = inst.MaxSpread.ToString();
 				instNode.AppendChild(spreadNode);
 
-				XmlNode tuningNode = (XmlNode)xmlDoc.CreateNode(XmlNodeType.Element, "tuning", "");
+				XmlNode tuningNode = xmlDoc.CreateNode(XmlNodeType.Element, "tuning", "");
 				
 				// One builder is reused for every tuning and note list, so it is cleared before
 				// each one.
@@ -468,17 +467,17 @@ namespace ChordGuru
 			root.AppendChild(instsNode);
 
 			// chord types
-			XmlNode chordsNode = (XmlNode)xmlDoc.CreateNode(XmlNodeType.Element, "chordTypes", "");
+			XmlNode chordsNode = xmlDoc.CreateNode(XmlNodeType.Element, "chordTypes", "");
 
 			foreach (ChordType chord in _ChordTypes)
 			{
-				XmlNode chordNode = (XmlNode)xmlDoc.CreateNode(XmlNodeType.Element, "chordType", "");
+				XmlNode chordNode = xmlDoc.CreateNode(XmlNodeType.Element, "chordType", "");
 
 				XmlAttribute chordNameAttr = xmlDoc.CreateAttribute("name");
 				chordNameAttr.Value = chord.Name;
 				chordNode.Attributes.Append(chordNameAttr);
 
-				XmlNode notesNode = (XmlNode)xmlDoc.CreateNode(XmlNodeType.Element, "notes", "");
+				XmlNode notesNode = xmlDoc.CreateNode(XmlNodeType.Element, "notes", "");
 				sb.Remove(0, sb.Length);
 				for (int i = 0; i < chord.Intervals.Length; i++)
 				{
@@ -504,19 +503,19 @@ namespace ChordGuru
 			root.AppendChild(chordsNode);
 
 			// rules
-			XmlNode rulesNode = (XmlNode)xmlDoc.CreateNode(XmlNodeType.Element, "rules", "");
+			XmlNode rulesNode = xmlDoc.CreateNode(XmlNodeType.Element, "rules", "");
 			
 			foreach (IRule rule in Theory.Rules)
 			{
-				XmlNode ruleNode = (XmlNode)xmlDoc.CreateNode(XmlNodeType.Element, "rule", "");
+				XmlNode ruleNode = xmlDoc.CreateNode(XmlNodeType.Element, "rule", "");
 				
 				XmlAttribute ruleNameAttr = xmlDoc.CreateAttribute("name");
 				ruleNameAttr.Value = rule.GetType().Name;
 				ruleNode.Attributes.Append(ruleNameAttr);
 
-				ruleNameAttr = xmlDoc.CreateAttribute("enabled");
-				ruleNameAttr.Value = rule.IsEnabled.ToString();
-				ruleNode.Attributes.Append(ruleNameAttr);
+				XmlAttribute ruleEnabledAttr = xmlDoc.CreateAttribute("enabled");
+				ruleEnabledAttr.Value = rule.IsEnabled.ToString();
+				ruleNode.Attributes.Append(ruleEnabledAttr);
 
 				rulesNode.AppendChild(ruleNode);
 			}
