@@ -59,8 +59,7 @@ namespace ChordGuru {
         static public Note AddInterval(Note note, byte interval) {
             // The result always wraps into 0-11. For example, Bb (10) plus 14 is (10 + 2) % 12,
             // which gives 2 (D).
-            Note n = new Note((byte)((note.Value + (interval % 12)) % 12));
-            return n;
+            return new Note((byte)((note.Value + (interval % 12)) % 12));
         }
 
 
@@ -150,9 +149,9 @@ namespace ChordGuru {
         static private void ScoreChord(Chord c) {
             byte minF = 255;
             byte maxF = 0;
-            byte numUnp = 0;
-            byte numFrk = 0;
-            byte numMut = 0;
+            byte numOpen = 0;
+            byte numFretted = 0;
+            byte numMuted = 0;
             for (byte i = 0; i < c.ChordedNotes.Length; i++) {
                 ChordedNote cn = c.ChordedNotes[i];
                 byte fn = cn.Fret.FretNumber;
@@ -167,11 +166,11 @@ namespace ChordGuru {
                 }
 
                 if (cn.Fret.Note == Note.X) {
-                    numMut++;
+                    numMuted++;
                 } else if (cn.Fret.FretNumber > 0) {
-                    numFrk++;
+                    numFretted++;
                 } else {
-                    numUnp++;
+                    numOpen++;
                 }
             }
             // With no fretted note the lowest fret counts as 0, as for the diagram's nut.
@@ -180,7 +179,7 @@ namespace ChordGuru {
             }
             byte fretSpread = (byte) (maxF - minF);
 
-            c.Score = (fretSpread * 8) + (numMut * 5) + (numFrk * 6) + ((minF + 3) * 6);
+            c.Score = (fretSpread * 8) + (numMuted * 5) + (numFretted * 6) + ((minF + 3) * 6);
         }
 
 
