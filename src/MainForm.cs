@@ -447,13 +447,13 @@ namespace ChordGuru {
 							(fretboardHeight-16));
 					}
 
-					g.DrawRectangle(Theme.NutBrush1, rNut);
-					g.DrawRectangle(Theme.NutBrush2,
+					g.DrawRectangle(Theme.NutPen1, rNut);
+					g.DrawRectangle(Theme.NutPen2,
 						rNut.Left + 1,
 						rNut.Top + 1,
 						rNut.Width - 2,
 						rNut.Height - 2);
-					g.DrawRectangle(Theme.NutBrush3,
+					g.DrawRectangle(Theme.NutPen3,
 						rNut.Left + 2,
 						rNut.Top + 1,
 						rNut.Width - 4,

@@ -9,15 +9,15 @@ namespace ChordGuru {
         /// <summary>
         /// Used when drawing 1 thick pen strokes.
         /// </summary>
-        public static Pen NutBrush1 = new Pen(Color.Black);
+        public static Pen NutPen1 = new Pen(Color.Black);
         /// <summary>
         /// Used when drawing nuts and notes.
         /// </summary>
-        public static Pen NutBrush2 = new Pen(Color.DarkGray);
+        public static Pen NutPen2 = new Pen(Color.DarkGray);
         /// <summary>
         /// Used when drawing hi-lighted nuts and notes.
         /// </summary>
-        public static Pen NutBrush3 = new Pen(Color.LightGray);
+        public static Pen NutPen3 = new Pen(Color.LightGray);
 
         /// <summary>
         /// Each brush, pen and font is built lazily on first use and then cached. Changing
