@@ -4,7 +4,7 @@ namespace ChordGuru
 {
 	public class HalfStringsRule : BaseRule
 	{
-		protected byte _Courses;
+		protected byte _CourseCount;
 		
 		public HalfStringsRule()
 		{
@@ -13,7 +13,7 @@ namespace ChordGuru
 		public override void Initialize(Instrument instrument,
 			Note key, ChordType type)
 		{
-			_Courses = (byte)instrument.Courses.Length;
+			_CourseCount = (byte)instrument.Courses.Length;
 		}
 
 		public override bool IsValidChord(Chord c)
@@ -29,7 +29,7 @@ namespace ChordGuru
 			// Needs at least half the courses to sound, rounded; for example 6 courses need 3.
 			// Round is banker's rounding, so 5 courses (2.5) need only 2.
 			return (notesPlayed >=
-				Math.Ceiling(Math.Round((_Courses / 2.0))));
+				Math.Ceiling(Math.Round((_CourseCount / 2.0))));
 		}
 	}
 }

@@ -352,8 +352,7 @@ namespace ChordGuru {
 			_Selected.Name = txtName.Text;
 			// Tuning text that cannot be parsed is ignored and the previous tuning is kept.
 			try {
-				Tuning tuning = new Tuning(txtTuning.Text);
-				_Selected.Tuning = tuning;
+				_Selected.Tuning = new Tuning(txtTuning.Text);
 			}
 			catch (Exception) {
 			}

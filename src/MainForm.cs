@@ -425,7 +425,7 @@ namespace ChordGuru {
 				// Shift the diagram only when the chord reaches past the drawn frets and does not
 				// start at fret 0 or 1. For example, frets 5 to 7 on a board of 4 give an offset
 				// of 4, and the label reads 5.
-				if (((byte)lowFret > 1) && ((byte)highFret > numFrets)) {
+				if ((lowFret > 1) && (highFret > numFrets)) {
 					fretOffset = (byte) (lowFret - 1);
 				}
 
@@ -504,10 +504,10 @@ namespace ChordGuru {
 							// puts it at the top.
 							y = ((int) Math.Round((chord.ChordedNotes.Length-i-1) * courseHeight)) + 8;
 						}
-						string nha = "X";
-						SizeF sfLabel = g.MeasureString(nha,Prefs.CurrentTheme.LargeFont);
+						string mutedLabel = "X";
+						SizeF sfLabel = g.MeasureString(mutedLabel,Prefs.CurrentTheme.LargeFont);
 						Util.DrawCenteredLabel(g, Prefs.CurrentTheme.LargeFont,Prefs.CurrentTheme.ShadowBrush, Prefs.CurrentTheme.ForeBrush, 
-							nha, 
+							mutedLabel, 
 							(int) Math.Round(fretboardLeft + (x - (sfLabel.Width/2))) - 4,
 							(int) Math.Round(fretboardTop + (y - (sfLabel.Height/2))),
 							(int)Math.Round(sfLabel.Width),
@@ -540,7 +540,6 @@ namespace ChordGuru {
 
 						if ((chord.ChordedNotes[i].Finger > 0)&&(Prefs.AssignFingers)) {
 							string text = chord.ChordedNotes[i].Finger.ToString();
-							g.MeasureString(text, Prefs.CurrentTheme.SmallFont);
 							Util.DrawCenteredLabel(g, Prefs.CurrentTheme.SmallFont, Prefs.CurrentTheme.ShadowBrush,Prefs.CurrentTheme.ForeBrush,
 								text, rNote.Left, rNote.Top, rNote.Width, rNote.Height);
 						}
@@ -694,8 +693,8 @@ namespace ChordGuru {
 		}
 
 		private void menuItem3_Click(object sender, System.EventArgs e) {
-			ChordTypesForm sf = new ChordTypesForm(this);
-			sf.ShowDialog();
+			ChordTypesForm ctform = new ChordTypesForm(this);
+			ctform.ShowDialog();
 			chordTypesList.Items.Clear();
 			for (int i=0;i<Prefs.ChordTypes.Length;i++) {
 				chordTypesList.Items.Add(Prefs.ChordTypes[i].Name);

@@ -77,7 +77,7 @@ namespace ChordGuru {
 		}
 
 		public override int GetHashCode() {
-			return ((int) Value);
+			return Value;
 		}
 
 		/// <summary>
