@@ -555,8 +555,8 @@ namespace ChordGuru {
 				
 				SizeF szF = g.MeasureString(m, Prefs.CurrentTheme.LargeFont);
 
-				x = ((int) Math.Round((float) (fretboardWidth - szF.Width)/2)) + fretboardLeft;
-				y = ((int) Math.Round((float) (fretboardHeight - szF.Height)/2)) + fretboardTop;
+				x = ((int) Math.Round((fretboardWidth - szF.Width)/2)) + fretboardLeft;
+				y = ((int) Math.Round((fretboardHeight - szF.Height)/2)) + fretboardTop;
 
 				int width = (int) Math.Round(szF.Width);
 				int height = (int) Math.Round(szF.Height);
@@ -581,8 +581,8 @@ namespace ChordGuru {
 				
 				SizeF szF = g.MeasureString(m, Prefs.CurrentTheme.LargeFont);
 
-				x = ((int) Math.Round((float) (fretboardWidth - szF.Width)/2)) + fretboardLeft;
-				y = ((int) Math.Round((float) (fretboardHeight - szF.Height)/2)) + fretboardTop;
+				x = ((int) Math.Round((fretboardWidth - szF.Width)/2)) + fretboardLeft;
+				y = ((int) Math.Round((fretboardHeight - szF.Height)/2)) + fretboardTop;
 
 				int width = (int) Math.Round(szF.Width);
 				int height = (int) Math.Round(szF.Height);
