@@ -194,14 +194,11 @@ namespace ChordGuru {
 			// Edits to the previously selected instrument are stored before the selection moves.
 			UpdateSelected();
 			Instrument[] instruments = Prefs.Instruments;
-			foreach(Instrument i in instruments) {
-				// The list holds the instruments in Prefs order, so they are matched by place and
-				// duplicate names are told apart.
-				if (Array.IndexOf(instruments, i) == lstInstruments.SelectedIndex) {
-					_Selected = i;
-					DrawForm();
-					break;
-				}
+			// The list holds the instruments in Prefs order, so they are matched by place and
+			// duplicate names are told apart.
+			if (lstInstruments.SelectedIndex >= 0) {
+				_Selected = instruments[lstInstruments.SelectedIndex];
+				DrawForm();
 			}
 		}
 

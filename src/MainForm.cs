@@ -41,7 +41,6 @@ namespace ChordGuru {
 		public MainForm() {
 			InitializeComponent();
 			Prefs.LoadPrefs();
-			_CurrentInstrument = Prefs.Instruments[0];
 			for (int i=0;i<Prefs.ChordTypes.Length;i++) {
 				chordTypesList.Items.Add(Prefs.ChordTypes[i].Name);
 			}
